@@ -117,12 +117,13 @@ namespace torneTec.PmServiceHost {
             if (logger != null) {
               logger.LogError(exc.Message);
             }
-            // An activity host failure also disposes the log handler, so the service stays running
-            // with no endpoints and no logging.
+            // An activity host failure also disposes the log handler and fails the start.
             DisposeAll();
+            throw;
           }
         }
-      } catch { }
+        // A failed start reaches the service manager, which logs it.
+      } catch { throw; }
     }
 
     protected override void OnStop() {
