@@ -151,7 +151,7 @@ namespace torneTec.PmServiceHost {
       }
       if (logHandler != null) {
         try {
-          ((IDisposable) logHandler).Dispose();            
+          logHandler.Dispose();
         } catch { }
       }
     }
